@@ -209,6 +209,7 @@ public class CarEnterAnimation : MonoBehaviour
 
 
             GameManager.instance.miniMap.m_Target = tank.gameObject;
+            GameManager.instance.player = tank;
             mainCam.GetComponent<UnityStandardAssets.Utility.SmoothFollow>().enabled = false;
             mainCam.GetComponent<CameraSmoothFollow>().target = tank.GetChild(0);
             mainCam.GetComponent<CameraSmoothFollow>().enabled = true;

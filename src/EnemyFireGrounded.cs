@@ -89,9 +89,9 @@ public class EnemyFireGrounded : MonoBehaviour {
             transform.eulerAngles = new Vector3(0, transform.eulerAngles.y, 0);
         }
 
-        // Fires once more than fireRate has passed since the last stamp; the stamp is set to now
-        // plus fireRate, so shots are at least two fireRates apart.
-        if (Time.time > nextFireTime + fireRate)
+        // Fires once the time passes the stamp, which is set to now plus fireRate, so shots are
+        // one fireRate apart.
+        if (Time.time > nextFireTime)
         {
             nextFireTime = Time.time;
             GameObject turret = Instantiate(bullet, bulletSpawnLocation.position, bulletSpawnLocation.rotation) as GameObject;
@@ -100,7 +100,7 @@ public class EnemyFireGrounded : MonoBehaviour {
         }
 
         // Sound runs on its own timer so its rhythm can differ from the bullets.
-        if (Time.time > nextFireTimeSound + fireRateSound)
+        if (Time.time > nextFireTimeSound)
         {
             nextFireTimeSound = Time.time;
             if (audioSource)
