@@ -18,6 +18,7 @@ public abstract class Scene {
         PlayerPrefs.values.Clear();
         Debug.lines.Clear();
         Time.timeScale = 1;
+        UnityEngine.Advertisements.Advertisement.ready = true;
         PlayerPrefs.SetInt("CurrentLevel", level);
         foreach (var (key, value) in prefs) PlayerPrefs.SetInt(key, value);
         SceneManager.loaded = name => { loadedScene = name; if (name == "GamePlay") GamePlayScene.Build(); };
