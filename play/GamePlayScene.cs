@@ -157,7 +157,7 @@ public static class GamePlayScene {
             LevelStats stats = Add<LevelStats>("Level" + level, game.levels, false);
             stats.levelInstruction = "Mission " + level + ": complete " + objectives[level - 1].Length + " objectives";
             stats.levelPoints = 1000 * level;
-            stats.playerStartingPos = Obj("Start" + level, stats.transform).transform;
+            stats.playerStartingPos = Obj("Start" + level, stats.transform, true, level).transform;
             stats.otherVehiclePos = new Transform[vehicles[level - 1].Length];
             for (int i = 0; i < stats.otherVehiclePos.Length; i++) {
                 int index = vehicles[level - 1][i] - '0';
