@@ -15,6 +15,7 @@ using UnityStandardAssets.CrossPlatformInput;
 public static class Program {
     // RemoveAds is left out: it records a purchase, which only the store may set.
     static readonly string[] settings = { "CurrentLevel", "coins", "healthLevel", "gunLevel", "super", "UnlockLevels" };
+    static readonly string[] buttons = { "EnterCar", "ExitCar", "EnterTank", "EnterHeli" };
     static Dictionary<string, string> before;
 
     public static void Main(string[] args) {
@@ -54,6 +55,7 @@ public static class Program {
         if (target == null) { Console.WriteLine("no object named " + w[1]); return; }
         switch (w[0]) {
             case "press":
+                if (!buttons.Contains(w[1])) { Console.WriteLine(w[1] + " is not an input button (" + string.Join(", ", buttons) + ")"); return; }
                 if (!target.activeInHierarchy) { Console.WriteLine("the " + w[1] + " button is not shown: nothing pressed"); return; }
                 CrossPlatformInputManager.SetButtonDown(w[1]);
                 Engine.Frame(0.02f);

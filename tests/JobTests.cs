@@ -265,10 +265,7 @@ public class JobTests : Scene {
 
     [Fact]
     public void J16_BoardTheTank() {
-        Play(3);
-        Move("Player", 7, 0, 0, 90);
-        Wait(0.02f);
-        Press("EnterTank");
+        BoardTank();
         Assert.False(On("Player"));
         Assert.True(On("TankControls"));
         Assert.False(On("L3Objective1"));
@@ -294,10 +291,7 @@ public class JobTests : Scene {
 
     [Fact]
     public void J18_CameraFollowsBehindAndAbove() {
-        Play(3);
-        Move("Player", 7, 0, 0, 90);
-        Wait(0.02f);
-        Press("EnterTank");
+        BoardTank();
         CameraSmoothFollow follow = C<CameraSmoothFollow>("MainCamera");
         Assert.Equal(6, follow.distance);
         Assert.Equal(3, follow.height);
@@ -312,10 +306,7 @@ public class JobTests : Scene {
 
     [Fact]
     public void J19_TankDestroyed() {
-        Play(3);
-        Move("Player", 7, 0, 0, 90);
-        Wait(0.02f);
-        Press("EnterTank");
+        BoardTank();
         Drive("Tank", 5);
         Game.BlastPlayer();
         Game.BlastPlayer();

@@ -63,10 +63,7 @@ public class RuleTests : Scene {
 
     [Fact]
     public void VehicleDeathBlowsUpAndBlastPlayerRunsNotAfterIt() {
-        Play(3);
-        Move("Player", 7, 0, 0, 90);
-        Wait(0.02f);
-        Press("EnterTank");
+        BoardTank();
         Game.ReducePlayerHealth(1000);
         Assert.Equal(1, Count("Blast(Clone)"));
         Assert.Equal(0, Logged("Player animator: Dead"));

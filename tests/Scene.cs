@@ -55,6 +55,14 @@ public abstract class Scene {
         Engine.Frame(0.02f);
     }
 
+    /// <summary>Level 3: walks up to the tank and boards it.</summary>
+    protected static void BoardTank() {
+        Play(3);
+        Move("Player", 7, 0, 0, 90);
+        Wait(0.02f);
+        Press("EnterTank");
+    }
+
     protected static void Near(float expected, float actual) { Assert.InRange(actual, expected - 0.05f, expected + 0.05f); }
     protected static void Near(Vector3 expected, Vector3 actual) { Near(expected.x, actual.x); Near(expected.y, actual.y); Near(expected.z, actual.z); }
 }
