@@ -364,8 +364,8 @@ namespace UnityEngine {
                 if (gap.X >= 0 || gap.Y >= 0 || gap.Z >= 0 || now.Contains((b, a))) continue;
                 now.Add((a, b));
                 if (contacts.Contains((a, b)) || contacts.Contains((b, a))) continue;
-                foreach (Behaviour s in a.gameObject.components.OfType<Behaviour>().Where(s => s.live)) Send(s, "OnCollisionEnter", new Collision { transform = Body(b) });
-                foreach (Behaviour s in b.gameObject.components.OfType<Behaviour>().Where(s => s.live)) Send(s, "OnCollisionEnter", new Collision { transform = Body(a) });
+                foreach (var (self, other) in new[] { (a, b), (b, a) })
+                    foreach (Behaviour s in self.gameObject.components.OfType<Behaviour>().Where(s => s.live)) Send(s, "OnCollisionEnter", new Collision { transform = Body(other) });
             }
             contacts = now;
         }
