@@ -119,7 +119,7 @@ namespace UnityEngine {
         }
         public bool activeSelf => active;
         public bool activeInHierarchy => active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
-        public void SetActive(bool value) { active = value; Engine.Refresh(); }
+        public void SetActive(bool value) { if (active != value) { active = value; Engine.Refresh(); } }
         public T GetComponent<T>() { return components.OfType<T>().FirstOrDefault(); }
         public T[] GetComponents<T>() { return components.OfType<T>().ToArray(); }
         public T AddComponent<T>() where T : Component, new() {
@@ -148,7 +148,7 @@ namespace UnityEngine {
 
     public class Behaviour : Component {
         bool on = true;
-        public bool enabled { get { return on; } set { on = value; Engine.Refresh(); } }
+        public bool enabled { get { return on; } set { if (on != value) { on = value; Engine.Refresh(); } } }
         internal bool live => on && !destroyed && gameObject.activeInHierarchy;
     }
 
@@ -291,7 +291,8 @@ namespace UnityEngine {
             frameEnd = null;
         }
 
-        static List<Behaviour> Live() { return objects.SelectMany(o => o.components).OfType<Behaviour>().Where(b => b.live).ToList(); }
+        static IEnumerable<Behaviour> Behaviours(IEnumerable<GameObject> of) { return of.SelectMany(o => o.components).OfType<Behaviour>(); }
+        static List<Behaviour> Live() { return Behaviours(objects).Where(b => b.live).ToList(); }
         internal static IEnumerable<BoxCollider> Colliders() { return objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components).OfType<BoxCollider>().Where(c => c.enabled); }
 
         // The object holding the nearest Rigidbody at or above the collider, else the collider's own.
@@ -303,7 +304,7 @@ namespace UnityEngine {
         // OnEnable goes to each behaviour that has become enabled and active since the last look.
         internal static void Refresh() {
             if (!playing) return;
-            foreach (Behaviour b in objects.SelectMany(o => o.components).OfType<Behaviour>().ToList()) {
+            foreach (Behaviour b in Behaviours(objects).ToList()) {
                 if (b.live && wasLive.Add(b)) Send(b, "OnEnable");
                 else if (!b.live) wasLive.Remove(b);
             }
@@ -365,7 +366,7 @@ namespace UnityEngine {
                 now.Add((a, b));
                 if (contacts.Contains((a, b)) || contacts.Contains((b, a))) continue;
                 foreach (var (self, other) in new[] { (a, b), (b, a) })
-                    foreach (Behaviour s in self.gameObject.components.OfType<Behaviour>().Where(s => s.live)) Send(s, "OnCollisionEnter", new Collision { transform = Body(other) });
+                    foreach (Behaviour s in Behaviours(new[] { self.gameObject }).Where(s => s.live)) Send(s, "OnCollisionEnter", new Collision { transform = Body(other) });
             }
             contacts = now;
         }
