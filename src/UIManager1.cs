@@ -311,7 +311,8 @@ public class UIManager1 : MonoBehaviour {
 		{
 			ConsoliAds.Instance.ShowRewardedVideo(6);
 			// Subscribed after requesting the ad. The callback unsubscribes itself, so each
-			// completion grants the reward once.
+			// completion grants the reward once; a time handler left by an unfinished video is dropped.
+			ConsoliAds.onRewardedVideoAdCompletedEvent -= RewardedVideoCallBackForTime;
 			ConsoliAds.onRewardedVideoAdCompletedEvent += RewardedVideoCallBackForHealth;
 			moreHealthDailog.gameObject.SetActive(false);
 			Time.timeScale = 1;
@@ -337,6 +338,7 @@ public class UIManager1 : MonoBehaviour {
 		if(Application.platform==RuntimePlatform.Android||Application.platform==RuntimePlatform.IPhonePlayer)
 		{
 		ConsoliAds.Instance.ShowRewardedVideo(6);
+		ConsoliAds.onRewardedVideoAdCompletedEvent -= RewardedVideoCallBackForHealth;
 		ConsoliAds.onRewardedVideoAdCompletedEvent += RewardedVideoCallBackForTime;
 		moreTimeDailog.gameObject.SetActive(false);
 		Time.timeScale=1;
@@ -346,6 +348,12 @@ public class UIManager1 : MonoBehaviour {
 	public void RewardedVideoCallBackForTime()
 	{
 		GameManager.instance.TimerRef.StartTimer(60);
+		ConsoliAds.onRewardedVideoAdCompletedEvent -= RewardedVideoCallBackForTime;
+	}
+
+	void OnDestroy()
+	{
+		ConsoliAds.onRewardedVideoAdCompletedEvent -= RewardedVideoCallBackForHealth;
 		ConsoliAds.onRewardedVideoAdCompletedEvent -= RewardedVideoCallBackForTime;
 	}
 
@@ -369,6 +377,7 @@ public class UIManager1 : MonoBehaviour {
 		if(PlayerPrefs.GetInt("coins")>=50000)
 		{
 			PlayerPrefs.SetInt("coins",PlayerPrefs.GetInt("coins")-50000);
+			coinsText.text = PlayerPrefs.GetInt("coins").ToString();
 			carBuyDailog.gameObject.SetActive(false);
 			PlayerPrefs.SetInt("super",1);
 			Time.timeScale=1;	
