@@ -24,7 +24,7 @@ public class CarDamage : MonoBehaviour
         if (health <= 0 && !dead)
         {
             dead = true;
-            GameObject explo = Instantiate(blast, transform.position, transform.rotation) as GameObject;
+            GameObject explo = Instantiate(blast, transform.position, transform.rotation);
             Destroy(explo, 2f);
             if (useAnimation)
             {

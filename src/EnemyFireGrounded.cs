@@ -94,7 +94,7 @@ public class EnemyFireGrounded : MonoBehaviour {
         if (Time.time > nextFireTime)
         {
             nextFireTime = Time.time;
-            GameObject turret = Instantiate(bullet, bulletSpawnLocation.position, bulletSpawnLocation.rotation) as GameObject;
+            GameObject turret = Instantiate(bullet, bulletSpawnLocation.position, bulletSpawnLocation.rotation);
             
             nextFireTime += fireRate;
         }
@@ -154,7 +154,7 @@ public void ReduceEnemyHealth(float damage)
 
             if (useBlastOnDeath)
             {
-                GameObject explo = Instantiate(blast, transform.position, transform.rotation) as GameObject;
+                GameObject explo = Instantiate(blast, transform.position, transform.rotation);
                 Destroy(explo, 2f);
             }
             Destroy(gameObject, destroyEnemyAfterDeathIn);

@@ -159,7 +159,7 @@ public class GameManager : MonoBehaviour {
             if (player.transform.name != "Player")
             {
 
-                GameObject explo = Instantiate(blast, player.position, player.rotation) as GameObject;
+                GameObject explo = Instantiate(blast, player.position, player.rotation);
                 Destroy(explo, 2f);
                 
             }
@@ -198,7 +198,7 @@ public class GameManager : MonoBehaviour {
              mainCam.GetComponent<CameraSmoothFollow>().target = null;
             player.GetComponent<Rigidbody>().velocity = Vector3.zero;
             player.GetComponent<Rigidbody>().angularVelocity = Vector3.zero;
-            GameObject explo = Instantiate(blast, player.position, player.rotation) as GameObject;
+            GameObject explo = Instantiate(blast, player.position, player.rotation);
             Destroy(explo, 2f);
             
             Invoke("LoseDelay", 3f);

@@ -93,11 +93,11 @@ namespace UnityEngine {
         public virtual string name { get { return objectName; } set { objectName = value; } }
         public static implicit operator bool(Object o) { return !ReferenceEquals(o, null) && !o.destroyed; }
         // There is no art to copy: the copy is a new object of the same name at the spot.
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
+        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
             GameObject copy = new GameObject(original.name + "(Clone)");
             copy.transform.position = position;
             copy.transform.rotation = rotation;
-            return copy;
+            return copy as T;
         }
         public static void Destroy(Object obj, float t = 0) {
             Engine.Later(t, null, () => { if (obj is GameObject g) g.Remove(); else obj.destroyed = true; });
