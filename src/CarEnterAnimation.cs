@@ -376,7 +376,7 @@ public class CarEnterAnimation : MonoBehaviour
              {
                  // On level 6 this car shows the buy dialog instead while the "super" flag is 0;
                  // openDailog lets it open only once until reset elsewhere.
-                 if (PlayerPrefs.GetInt("CurrentLevel") == 6 && (hit.transform).name == "SuperCar" && PlayerPrefs.GetInt("super") == 0)
+                 if (PlayerPrefs.GetInt("CurrentLevel") == 6 && hit.transform.name == "SuperCar" && PlayerPrefs.GetInt("super") == 0)
                  {
                      if (openDailog)
                      {

@@ -57,7 +57,7 @@ public class EnemyFireGrounded : MonoBehaviour {
             return;
         }
 
-        mainCanvas.transform.transform.LookAt(target);
+        mainCanvas.transform.LookAt(target);
         playerPos = target.position - transform.position;
 
         // Compares squared distance, so maxRange is in squared units: 400 means 20 units.
@@ -94,7 +94,7 @@ public class EnemyFireGrounded : MonoBehaviour {
         if (Time.time > nextFireTime)
         {
             nextFireTime = Time.time;
-            GameObject turret = Instantiate(bullet, bulletSpawnLocation.position, bulletSpawnLocation.rotation);
+            Instantiate(bullet, bulletSpawnLocation.position, bulletSpawnLocation.rotation);
             
             nextFireTime += fireRate;
         }
