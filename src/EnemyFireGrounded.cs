@@ -27,7 +27,7 @@ public class EnemyFireGrounded : MonoBehaviour {
     private AudioSource audioSource;
     private Animator anime;
     private Transform target;
-    private Vector3 playerPos;
+    private Vector3 toPlayer;
     private bool isInRange;
     private bool dead;
     public float destroyEnemyAfterDeathIn = 3f;
@@ -58,10 +58,10 @@ public class EnemyFireGrounded : MonoBehaviour {
         }
 
         mainCanvas.transform.LookAt(target);
-        playerPos = target.position - transform.position;
+        toPlayer = target.position - transform.position;
 
         // Compares squared distance, so maxRange is in squared units: 400 means 20 units.
-        if (playerPos.sqrMagnitude < maxRange)
+        if (toPlayer.sqrMagnitude < maxRange)
         {
             isInRange = true;
         }
